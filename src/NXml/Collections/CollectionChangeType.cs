@@ -1,0 +1,9 @@
+namespace NXml.Collections
+{
+	public enum CollectionChangeType
+	{
+		Add,
+		Remove,
+		Clear,
+	}
+}

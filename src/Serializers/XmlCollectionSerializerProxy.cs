@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+
+namespace NXml.Serialization.Serializers
+{
+	public class XmlCollectionSerializerProxy : XmlSerializerProxy
+	{
+		private static readonly string interfaceName = typeof(ICollection<>).FullName;
+		private static readonly Type collectionType = typeof(XmlCollectionSerializer<>);
+
+		public override bool Accept(Type valueType)
+		{
+			if (valueType == null) throw new ArgumentNullException("valueType");
+			if (!valueType.IsValueType && valueType.GetInterface(interfaceName) != null) return true;
+			return false;
+		}
+
+		protected override IXmlSerializer CreateSerializer(Type valueType)
+		{
+			Type type = collectionType.MakeGenericType(valueType.GetInterface(interfaceName).GetGenericArguments()[0]);
+			return (IXmlSerializer)Activator.CreateInstance(type);
+		}
+	}
+}

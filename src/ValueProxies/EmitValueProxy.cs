@@ -1,0 +1,172 @@
+using System;
+using System.Reflection;
+using System.Reflection.Emit;
+
+namespace NXml.Serialization.ValueProxies
+{
+    public sealed class EmitValueProxy<TValue> : IValueProxy
+        where TValue : new()
+    {
+        private static readonly Type valueType = typeof(TValue);
+        private static readonly PropertyInfo[] properties = valueType.GetProperties(BindingFlags.Instance | BindingFlags.Public);
+        private static readonly Func<TValue, object>[] getters = new Func<TValue, object>[properties.Length];
+        private static readonly Action<TValue, object>[] setters = new Action<TValue, object>[properties.Length];
+        private TValue target;
+
+        static EmitValueProxy()
+        {
+            for (var i = 0; i < properties.Length; ++i)
+            {
+                var propertyInfo = properties[i];
+                if (propertyInfo.GetGetMethod() != null)
+                {
+                    getters[i] = GetGetter(propertyInfo);
+                }
+                else
+                {
+                    getters[i] = null;
+                }
+
+                if (propertyInfo.GetSetMethod() != null)
+                {
+                    setters[i] = GetSetter(propertyInfo);
+                }
+                else
+                {
+                    setters[i] = null;
+                }
+            }
+        }
+        
+        public Type ValueType
+        {
+            get { return valueType; }
+        }
+
+        public void CreateTarget()
+        {
+            this.target = default(TValue) != null ? default(TValue) : new TValue();
+        }
+
+        public object GetTarget()
+        {
+            return this.target;
+        }
+
+        public void SetTarget(object targetValue)
+        {
+            if (targetValue == null)
+            {
+                throw new ArgumentNullException("targetValue");
+            }
+
+            this.target = (TValue)targetValue;
+        }
+
+        public object GetValue(string propertyName)
+        {
+            if (target == null)
+            {
+                throw new InvalidOperationException("Target isn't initialized.");
+            }
+
+            for (var i = 0; i < properties.Length; ++i)
+            {
+                if (propertyName == properties[i].Name)
+                {
+                    var getter = getters[i];
+                    if (getter != null)
+                    {
+                        return getter(target);
+                    }
+
+                    break;
+                }
+            }
+
+            throw new ArgumentException(string.Format("Property \"{0}\" isn't exists in type \"{1}\".", propertyName, valueType));
+        }
+
+        public void SetValue(string propertyName, object value)
+        {
+            if (target == null)
+            {
+                throw new InvalidOperationException("Target isn't initialized.");
+            }
+
+            for (var i = 0; i < properties.Length; ++i)
+            {
+                if (propertyName == properties[i].Name)
+                {
+                    var setter = setters[i];
+                    if (setter != null)
+                    {
+                        setter(target, value);
+                        return;
+                    }
+
+                    break;
+                }
+            }
+
+            throw new ArgumentException(string.Format("Property \"{0}\" isn't exists in type \"{1}\".", propertyName, valueType));
+        }
+
+        internal static Func<TValue, object> GetGetter(PropertyInfo propertyInfo)
+        {
+            const string GeneratedMethodName = "EmitGet";
+            var field = new DynamicMethod(
+                GeneratedMethodName,
+                typeof(object),
+                new Type[] { valueType },
+                typeof(EmitValueProxy<TValue>).Module,
+                true);
+
+            var getMethod = propertyInfo.GetGetMethod(true);
+            var generator = field.GetILGenerator();
+
+            var returnType = propertyInfo.PropertyType;
+
+            generator.Emit(OpCodes.Ldarg_0);
+            generator.Emit(OpCodes.Call, getMethod);
+
+            if (returnType.IsValueType)
+            {
+                generator.Emit(OpCodes.Box, returnType);
+            }
+
+            generator.Emit(OpCodes.Ret);
+
+            return (Func<TValue, object>)field.CreateDelegate(typeof(Func<TValue, object>));
+        }
+
+        internal static Action<TValue, object> GetSetter(PropertyInfo propertyInfo)
+        {
+            const string GeneratedMethodName = "EmitSet";
+
+            var field = new DynamicMethod(
+                GeneratedMethodName,
+                null,
+                new Type[] { valueType, typeof(object) },
+                typeof(EmitValueProxy<TValue>).Module,
+                true);
+
+            var setMethod = propertyInfo.GetSetMethod(true);
+            var generator = field.GetILGenerator();
+            var propertyType = propertyInfo.PropertyType;
+
+            generator.Emit(OpCodes.Ldarg_0);
+            generator.Emit(OpCodes.Ldarg_1);
+
+            if (propertyType.IsValueType)
+            {
+                generator.Emit(OpCodes.Unbox_Any, propertyType);
+            }
+
+            generator.Emit(OpCodes.Call, setMethod);
+            generator.Emit(OpCodes.Ret);
+
+            return (Action<TValue, object>)field.CreateDelegate(typeof(Action<TValue, object>));
+        }
+    }
+}
