@@ -13,6 +13,7 @@ using NXml.Serialization.Converters;
 using NXml.Serialization.Mappings;
 using NXml.Serialization.Serializers;
 using NXml.Serialization.TypeResolvers;
+using NXml.Serialization.ValueProxies;
 namespace NXml.Serialization
 {
 	public sealed class XmlSerializerContext
@@ -85,8 +86,10 @@ namespace NXml.Serialization
 			baseConverters.Add(new BytesConverter());
 			baseConverters.Add(new NullableWrapperConverter(array));
 			baseSerializers = new XmlSerializerCollection();
+			baseSerializers.Add(new XmlCustomSerializer());
 			baseSerializers.Add(new XmlArraySerializerProxy());
 			baseSerializers.Add(new XmlCollectionSerializerProxy());
+			baseSerializers.Add(new XmlGenericSerializer(new KeyValuePairProxyFactory()));
 			baseSerializers.Add(new XmlGenericSerializer());
 		}
 
@@ -253,12 +256,7 @@ namespace NXml.Serialization
 
 		private void OnCollectionChanged(object sender, EventArgs eventArgs)
 		{
-			// Resets only while the sending collection is non-empty, so a change that leaves it
-			// with zero items keeps the cache.
-			if ((sender == converters && converters.Count > 0) || (sender == serializers && serializers.Count > 0))
-			{
-				ResetTypeCache();
-			}
+			ResetTypeCache();
 		}
 
 		private void ResetTypeCache()

@@ -14,7 +14,7 @@ namespace NXml.Serialization.Converters
                 throw new ArgumentNullException("type");
             }
 
-            return type == typeof(Type);
+            return typeof(Type).IsAssignableFrom(type);
         }
 
         public string ToString(Type type, object value)

@@ -31,9 +31,12 @@ namespace NXml
 			}
 			string name = reader.Name;
 			int depth = reader.Depth;
-			while (reader.Read() && (reader.Depth != depth || reader.NodeType != XmlNodeType.EndElement || !(reader.Name == name)))
+			// Skip already moves past the skipped element, so no Read follows it.
+			bool skipped = false;
+			while ((skipped || reader.Read()) && (reader.Depth != depth || reader.NodeType != XmlNodeType.EndElement || !(reader.Name == name)))
 			{
-				if (!visitor(reader) && reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement)
+				skipped = !visitor(reader) && reader.NodeType == XmlNodeType.Element && !reader.IsEmptyElement;
+				if (skipped)
 				{
 					reader.Skip();
 				}
