@@ -114,6 +114,11 @@ namespace NXml.Serialization
                 throw new ArgumentNullException("xmlWriter");
             }
 
+            if (value == null)
+            {
+                throw new ArgumentNullException("value");
+            }
+
             // The runtime type, not TValue, chooses the serializer and the type name written
             // below.
             var actualType = value.GetType();

@@ -135,8 +135,8 @@ namespace NXml.Serialization
 					lock (mappingCache)
 					{
 						mappingCache.Clear();
+						mappingProvider = value;
 					}
-					mappingProvider = value;
 				}
 			}
 		}

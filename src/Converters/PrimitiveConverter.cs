@@ -54,10 +54,10 @@ namespace NXml.Serialization.Converters
 			{
 				throw new ArgumentNullException("value");
 			}
-			if (FormatProvider != null)
+			if (FormatProvider != null && value is IFormattable)
 			{
-				// Formats with the general format and the provider; a null provider falls back to
-				// the value's own ToString.
+				// Formats with the general format and the provider; a null provider, or a value that
+				// isn't formattable such as bool, falls back to the value's own ToString.
 				return (value as IFormattable).ToString(null, FormatProvider);
 			}
 			return value.ToString();

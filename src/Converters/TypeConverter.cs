@@ -34,7 +34,26 @@ namespace NXml.Serialization.Converters
                 throw new ArgumentNullException("value");
             }
 
-            return Type.GetType(value, true, this.IgnoreCase);
+            var result = Type.GetType(value, false, this.IgnoreCase);
+
+            // A name written without its assembly is looked for in every loaded assembly, and
+            // Type.GetType reports the name that none of them holds.
+            if (result == null)
+            {
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    result = assembly.GetType(value, false, this.IgnoreCase);
+
+                    if (result != null)
+                    {
+                        return result;
+                    }
+                }
+
+                return Type.GetType(value, true, this.IgnoreCase);
+            }
+
+            return result;
         }
     }
 }

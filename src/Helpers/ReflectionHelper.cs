@@ -34,6 +34,13 @@ namespace NXml.Serialization.Helpers
             var interfaceTypes = type.GetInterfaces();
             Type itemType = null;
 
+            // An interface isn't listed among its own interfaces, so it is looked at as well.
+            if (type.IsInterface)
+            {
+                Array.Resize(ref interfaceTypes, interfaceTypes.Length + 1);
+                interfaceTypes[interfaceTypes.Length - 1] = type;
+            }
+
             foreach (var interfaceType in interfaceTypes)
             {
                 if (interfaceType.IsGenericType)

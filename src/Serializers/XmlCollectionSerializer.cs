@@ -25,7 +25,8 @@ namespace NXml.Serialization.Serializers
 
 		public override object Deserialize(XmlSerializerContext context, XmlReader reader, Type valueType)
 		{
-			ICollection<TItem> result = (ICollection<TItem>)Activator.CreateInstance(valueType);
+			// An interface that List<TItem> implements, such as ICollection<TItem>, is read into a list.
+			ICollection<TItem> result = valueType.IsAssignableFrom(typeof(List<TItem>)) ? new List<TItem>() : (ICollection<TItem>)Activator.CreateInstance(valueType);
 			Deserialize(context, reader, valueType, result);
 			return result;
 		}

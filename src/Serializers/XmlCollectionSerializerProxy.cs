@@ -7,17 +7,20 @@ namespace NXml.Serialization.Serializers
 	{
 		private static readonly string interfaceName = typeof(ICollection<>).FullName;
 		private static readonly Type collectionType = typeof(XmlCollectionSerializer<>);
+		private static readonly Type interfaceType = typeof(ICollection<>);
 
 		public override bool Accept(Type valueType)
 		{
 			if (valueType == null) throw new ArgumentNullException("valueType");
 			if (!valueType.IsValueType && valueType.GetInterface(interfaceName) != null) return true;
+			// ICollection<T> itself isn't listed among its own interfaces.
+			if (valueType.IsGenericType && valueType.GetGenericTypeDefinition() == interfaceType) return true;
 			return false;
 		}
 
 		protected override IXmlSerializer CreateSerializer(Type valueType)
 		{
-			Type type = collectionType.MakeGenericType(valueType.GetInterface(interfaceName).GetGenericArguments()[0]);
+			Type type = collectionType.MakeGenericType((valueType.GetInterface(interfaceName) ?? valueType).GetGenericArguments()[0]);
 			return (IXmlSerializer)Activator.CreateInstance(type);
 		}
 	}

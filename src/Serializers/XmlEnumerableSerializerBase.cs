@@ -26,9 +26,10 @@ namespace NXml.Serialization.Serializers
             {
                 writer.WriteStartElement(mapping.XmlItemName);
 
-                var itemType = !isFiniteItemType ? itemValue.GetType() : XmlEnumerableSerializerBase<TItem>.itemType;
+                // A null item is written as an empty element.
+                var itemType = !isFiniteItemType && itemValue != null ? itemValue.GetType() : XmlEnumerableSerializerBase<TItem>.itemType;
 
-                if (mapping.SerializeItemType && value != null)
+                if (mapping.SerializeItemType && itemValue != null)
                 {                    
                     var typeName = context.TypeResolver.GetTypeName(itemType);
                     if (!string.IsNullOrEmpty(typeName))
@@ -37,11 +38,11 @@ namespace NXml.Serialization.Serializers
                     }
                 }
 
-                if (converter != null)
+                if (itemValue != null && converter != null)
                 {
                     writer.WriteString(converter.ToString(itemType, itemValue));
                 }
-                else if (value != null)
+                else if (itemValue != null)
                 {
                     serializer.Serialize(context, writer, itemType, itemValue);
                 }

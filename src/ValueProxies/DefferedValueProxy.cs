@@ -32,7 +32,7 @@ namespace NXml.Serialization.ValueProxies
         {
             if (this.target == null)
             {
-                return this.factoryMethod(this.values);
+                this.target = this.factoryMethod(this.values);
             }
 
             return this.target;

@@ -7,10 +7,15 @@ namespace NXml.Serialization.ValueProxies
     public sealed class EmitValueProxy<TValue> : IValueProxy
         where TValue : new()
     {
+        /// <summary>
+        /// Takes the target by reference, so a setter changes a value type's target in place.
+        /// </summary>
+        internal delegate void Setter(ref TValue target, object value);
+
         private static readonly Type valueType = typeof(TValue);
         private static readonly PropertyInfo[] properties = valueType.GetProperties(BindingFlags.Instance | BindingFlags.Public);
         private static readonly Func<TValue, object>[] getters = new Func<TValue, object>[properties.Length];
-        private static readonly Action<TValue, object>[] setters = new Action<TValue, object>[properties.Length];
+        private static readonly Setter[] setters = new Setter[properties.Length];
         private TValue target;
 
         static EmitValueProxy()
@@ -101,7 +106,7 @@ namespace NXml.Serialization.ValueProxies
                     var setter = setters[i];
                     if (setter != null)
                     {
-                        setter(target, value);
+                        setter(ref target, value);
                         return;
                     }
 
@@ -127,7 +132,16 @@ namespace NXml.Serialization.ValueProxies
 
             var returnType = propertyInfo.PropertyType;
 
-            generator.Emit(OpCodes.Ldarg_0);
+            // A value type's method is called on the argument's address.
+            if (valueType.IsValueType)
+            {
+                generator.Emit(OpCodes.Ldarga_S, (byte)0);
+            }
+            else
+            {
+                generator.Emit(OpCodes.Ldarg_0);
+            }
+
             generator.Emit(OpCodes.Call, getMethod);
 
             if (returnType.IsValueType)
@@ -140,14 +154,14 @@ namespace NXml.Serialization.ValueProxies
             return (Func<TValue, object>)field.CreateDelegate(typeof(Func<TValue, object>));
         }
 
-        internal static Action<TValue, object> GetSetter(PropertyInfo propertyInfo)
+        internal static Setter GetSetter(PropertyInfo propertyInfo)
         {
             const string GeneratedMethodName = "EmitSet";
 
             var field = new DynamicMethod(
                 GeneratedMethodName,
                 null,
-                new Type[] { valueType, typeof(object) },
+                new Type[] { valueType.MakeByRefType(), typeof(object) },
                 typeof(EmitValueProxy<TValue>).Module,
                 true);
 
@@ -155,7 +169,14 @@ namespace NXml.Serialization.ValueProxies
             var generator = field.GetILGenerator();
             var propertyType = propertyInfo.PropertyType;
 
+            // The target comes by reference: a value type is set in place, a class is loaded from it.
             generator.Emit(OpCodes.Ldarg_0);
+
+            if (!valueType.IsValueType)
+            {
+                generator.Emit(OpCodes.Ldind_Ref);
+            }
+
             generator.Emit(OpCodes.Ldarg_1);
 
             if (propertyType.IsValueType)
@@ -166,7 +187,7 @@ namespace NXml.Serialization.ValueProxies
             generator.Emit(OpCodes.Call, setMethod);
             generator.Emit(OpCodes.Ret);
 
-            return (Action<TValue, object>)field.CreateDelegate(typeof(Action<TValue, object>));
+            return (Setter)field.CreateDelegate(typeof(Setter));
         }
     }
 }

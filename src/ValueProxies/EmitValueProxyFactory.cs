@@ -17,6 +17,13 @@ namespace NXml.Serialization.ValueProxies
 
         protected override IValueProxyFactory CreateValueProxyInternal(Type valueType)
         {
+            // An interface has no constructor for InternalFactory, so its properties are reached
+            // through reflection.
+            if (valueType.IsInterface)
+            {
+                return new ReflectionValueProxyFactory();
+            }
+
             var factoryType = typeof(InternalFactory<>).MakeGenericType(valueType);
             return (IValueProxyFactory)Activator.CreateInstance(factoryType);
         }

@@ -6,7 +6,7 @@ namespace NXml.Serialization.ValueProxies
     public abstract class GenericValueProxyFactoryBase : IValueProxyFactory
     {
         private static readonly IDictionary<Type, IValueProxyFactory> internalFactories = new Dictionary<Type, IValueProxyFactory>();
-        private readonly object syncRoot = new object();
+        private static readonly object syncRoot = new object();
 
         public abstract bool IsSupportedType(Type valueType);
 

@@ -54,6 +54,7 @@ namespace NXml.Tests
             Assert.Equal('x', converter.Parse(typeof(char), "x"));
             Assert.Throws<FormatException>(() => converter.Parse(typeof(char), "xy"));
             Assert.Equal(7u, converter.Parse(typeof(uint), "7"));
+            Assert.Equal("True", converter.ToString(typeof(bool), true));
         }
 
         [Fact]

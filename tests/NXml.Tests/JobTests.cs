@@ -86,7 +86,7 @@ namespace NXml.Tests
             {
                 Tags = new List<string> { "a", "b" },
                 Numbers = new[] { 1, 2 },
-                Groups = new List<List<int>> { new List<int> { 1 }, new List<int> { 2, 3 } },
+                Groups = new List<List<int>> { new List<int> { 1 }, new List<int> { 2, 3 }, null },
                 Names = new NameSet { "x" }
             };
 
@@ -98,6 +98,8 @@ namespace NXml.Tests
             Assert.Equal(bag.Tags, read.Tags);
             Assert.Equal(bag.Numbers, read.Numbers);
             Assert.Equal(new[] { 2, 3 }, read.Groups[1]);
+            Assert.Equal(3, read.Groups.Count);
+            Assert.Equal(new[] { 4 }, serializer.Deserialize("<bag><counts><item>4</item></counts></bag>").Counts);
             Assert.Equal("x", read.Names[0]);
             var error = Assert.Throws<XmlSerializeException>(() => serializer.Deserialize("<bag><tags><tag>a</tag></tags></bag>"));
             Assert.Contains("\"tag\"", error.Message);
@@ -168,6 +170,7 @@ namespace NXml.Tests
             Assert.Equal(typeof(Guid), read.Kind);
             Assert.Equal(Options.FirstOption | Options.SecondOption, read.Options);
             Assert.Contains("active=\"yes\"", new XmlSerializer<Person>(context).Serialize(new Person { Active = true }));
+            Assert.Equal(typeof(Dog), serializer.Deserialize(serializer.Serialize(new Bag { Kind = typeof(Dog) })).Kind);
         }
 
         [Fact]
@@ -200,7 +203,7 @@ namespace NXml.Tests
         }
 
         [Fact]
-        public void DeferredProxyBuildsImmutableType()
+        public void ValueProxiesBuildImmutableTypesAndStructs()
         {
             var provider = new XmlLambdaMappingProvider(new XmlMappingProvider());
             provider.Mapper = type => type != typeof(Point) ? null : new XmlObjectMapping(type)
@@ -221,6 +224,19 @@ namespace NXml.Tests
 
             Assert.Contains("<start x=\"1\" y=\"2\" />", xml);
             Assert.Equal(2, read.Start.Y);
+
+            var deferred = new DefferedValueProxyFactory(typeof(Point), values => new Point(1, 2)).CreateValueProxy(typeof(Point));
+            Assert.Same(deferred.GetTarget(), deferred.GetTarget());
+
+            var animal = new EmitValueProxyFactory().CreateValueProxy(typeof(IAnimal));
+            animal.SetTarget(new Dog { Name = "Rex" });
+            Assert.Equal("Rex", animal.GetValue("Name"));
+
+            var size = new EmitValueProxy<Size>();
+            size.CreateTarget();
+            size.SetValue("Width", 3);
+            Assert.Equal(3, size.GetValue("Width"));
+            Assert.Equal(3, ((Size) size.GetTarget()).Width);
         }
 
         [Fact]

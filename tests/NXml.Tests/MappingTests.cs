@@ -46,6 +46,7 @@ namespace NXml.Tests
 
             Assert.Equal("shape", mapping.XmlItemName);
             Assert.True(mapping.SerializeItemType);
+            Assert.Equal("int32", new XmlMappingProvider { DefaultCollectionItemName = null }.GetMapping(typeof(IEnumerable<int>)).ToCollectionMapping().XmlItemName);
         }
 
         [Fact]

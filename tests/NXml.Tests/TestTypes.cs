@@ -83,6 +83,8 @@ namespace NXml.Tests
 
         public NameSet Names { get; set; }
 
+        public ICollection<int> Counts { get; set; }
+
         public List<IAnimal> Animals { get; set; }
 
         public Shape Shape { get; set; }
@@ -119,6 +121,11 @@ namespace NXml.Tests
         public int X { get; private set; }
 
         public int Y { get; private set; }
+    }
+
+    public struct Size
+    {
+        public int Width { get; set; }
     }
 
     public class Route

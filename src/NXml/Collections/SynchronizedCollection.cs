@@ -60,9 +60,11 @@ namespace NXml.Collections
 			{
 				items.Add(item);
 			}
-			if (CollectionChanged != null)
+			// The handler is copied first, so a handler removed meanwhile can't leave it null.
+			EventHandler<CollectionChangedEventArgs<T>> handler = CollectionChanged;
+			if (handler != null)
 			{
-				CollectionChanged(this, new CollectionChangedEventArgs<T>(CollectionChangeType.Add, item));
+				handler(this, new CollectionChangedEventArgs<T>(CollectionChangeType.Add, item));
 			}
 		}
 
@@ -88,9 +90,10 @@ namespace NXml.Collections
 			{
 				items.Clear();
 			}
-			if (CollectionChanged != null)
+			EventHandler<CollectionChangedEventArgs<T>> handler = CollectionChanged;
+			if (handler != null)
 			{
-				CollectionChanged(this, new CollectionChangedEventArgs<T>(CollectionChangeType.Clear, null));
+				handler(this, new CollectionChangedEventArgs<T>(CollectionChangeType.Clear, null));
 			}
 		}
 
@@ -117,9 +120,10 @@ namespace NXml.Collections
 			{
 				result = items.Remove(item);
 			}
-			if (result && CollectionChanged != null)
+			EventHandler<CollectionChangedEventArgs<T>> handler = CollectionChanged;
+			if (result && handler != null)
 			{
-				CollectionChanged(this, new CollectionChangedEventArgs<T>(CollectionChangeType.Remove, item));
+				handler(this, new CollectionChangedEventArgs<T>(CollectionChangeType.Remove, item));
 			}
 			return result;
 		}
