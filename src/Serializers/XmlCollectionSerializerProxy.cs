@@ -7,14 +7,13 @@ namespace NXml.Serialization.Serializers
 	{
 		private static readonly string interfaceName = typeof(ICollection<>).FullName;
 		private static readonly Type collectionType = typeof(XmlCollectionSerializer<>);
-		private static readonly Type interfaceType = typeof(ICollection<>);
 
 		public override bool Accept(Type valueType)
 		{
 			if (valueType == null) throw new ArgumentNullException("valueType");
 			if (!valueType.IsValueType && valueType.GetInterface(interfaceName) != null) return true;
 			// ICollection<T> itself isn't listed among its own interfaces.
-			if (valueType.IsGenericType && valueType.GetGenericTypeDefinition() == interfaceType) return true;
+			if (valueType.IsGenericType && valueType.GetGenericTypeDefinition().FullName == interfaceName) return true;
 			return false;
 		}
 
