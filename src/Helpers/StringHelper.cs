@@ -27,24 +27,24 @@ namespace NXml.Serialization.Helpers
 			{
 				return value;
 			}
-			int num = 0;
+			int endIndex = 0;
 			StringBuilder stringBuilder = new StringBuilder(value.Length);
-			int num2 = num;
+			int beginIndex = endIndex;
 			// Each segment ends just after its separator. For "Foo.Bar" with '.', "Foo." becomes
 			// "foo." and the tail "Bar" becomes "bar", giving "foo.bar".
-			while ((num = value.IndexOf(separator, num)) != -1)
+			while ((endIndex = value.IndexOf(separator, endIndex)) != -1)
 			{
-				num++;
+				endIndex++;
 				// A separator at the very end gets no empty segment of its own, so "Foo." stays
 				// one segment and yields "foo.".
-				if (num == value.Length)
+				if (endIndex == value.Length)
 				{
 					break;
 				}
-				AppendCamelCase(stringBuilder, value, num2, num);
-				num2 = num;
+				AppendCamelCase(stringBuilder, value, beginIndex, endIndex);
+				beginIndex = endIndex;
 			}
-			AppendCamelCase(stringBuilder, value, num2, value.Length);
+			AppendCamelCase(stringBuilder, value, beginIndex, value.Length);
 			return stringBuilder.ToString();
 		}
 
