@@ -67,13 +67,13 @@ namespace NXml.Serialization
 
 		/// <summary>
 		/// Order decides priority, because lookup returns the first entry that accepts the type.
-		/// Strings come first, then the four array converters, then bytes, and last the nullable
+		/// Strings come first, then the four underlying converters, then bytes, and last the nullable
 		/// wrapper, which is handed the same four converters; serializers are likewise tried in the
 		/// order added.
 		/// </summary>
 		static XmlSerializerContext()
 		{
-			IXmlConverter[] array = new IXmlConverter[]
+			IXmlConverter[] underlyingConverters = new IXmlConverter[]
 			{
 				new BoolConverter(),
 				new PrimitiveConverter(),
@@ -82,9 +82,9 @@ namespace NXml.Serialization
 			};
 			baseConverters = new XmlConverterCollection();
 			baseConverters.Add(new StringConverter());
-			baseConverters.AddRange(array);
+			baseConverters.AddRange(underlyingConverters);
 			baseConverters.Add(new BytesConverter());
-			baseConverters.Add(new NullableWrapperConverter(array));
+			baseConverters.Add(new NullableWrapperConverter(underlyingConverters));
 			baseSerializers = new XmlSerializerCollection();
 			baseSerializers.Add(new XmlCustomSerializer());
 			baseSerializers.Add(new XmlArraySerializerProxy());
