@@ -120,7 +120,7 @@ namespace NXml.Serialization.ValueProxies
         internal static Func<TValue, object> GetGetter(PropertyInfo propertyInfo)
         {
             const string GeneratedMethodName = "EmitGet";
-            var field = new DynamicMethod(
+            var method = new DynamicMethod(
                 GeneratedMethodName,
                 typeof(object),
                 new Type[] { valueType },
@@ -128,7 +128,7 @@ namespace NXml.Serialization.ValueProxies
                 true);
 
             var getMethod = propertyInfo.GetGetMethod(true);
-            var generator = field.GetILGenerator();
+            var generator = method.GetILGenerator();
 
             var returnType = propertyInfo.PropertyType;
 
@@ -151,14 +151,14 @@ namespace NXml.Serialization.ValueProxies
 
             generator.Emit(OpCodes.Ret);
 
-            return (Func<TValue, object>)field.CreateDelegate(typeof(Func<TValue, object>));
+            return (Func<TValue, object>)method.CreateDelegate(typeof(Func<TValue, object>));
         }
 
         internal static Setter GetSetter(PropertyInfo propertyInfo)
         {
             const string GeneratedMethodName = "EmitSet";
 
-            var field = new DynamicMethod(
+            var method = new DynamicMethod(
                 GeneratedMethodName,
                 null,
                 new Type[] { valueType.MakeByRefType(), typeof(object) },
@@ -166,7 +166,7 @@ namespace NXml.Serialization.ValueProxies
                 true);
 
             var setMethod = propertyInfo.GetSetMethod(true);
-            var generator = field.GetILGenerator();
+            var generator = method.GetILGenerator();
             var propertyType = propertyInfo.PropertyType;
 
             // The target comes by reference: a value type is set in place, a class is loaded from it.
@@ -187,7 +187,7 @@ namespace NXml.Serialization.ValueProxies
             generator.Emit(OpCodes.Call, setMethod);
             generator.Emit(OpCodes.Ret);
 
-            return (Setter)field.CreateDelegate(typeof(Setter));
+            return (Setter)method.CreateDelegate(typeof(Setter));
         }
     }
 }
