@@ -6,7 +6,7 @@ namespace NXml.Serialization.Serializers
 	public class XmlCollectionSerializerProxy : XmlSerializerProxy
 	{
 		private static readonly string interfaceName = typeof(ICollection<>).FullName;
-		private static readonly Type collectionType = typeof(XmlCollectionSerializer<>);
+		private static readonly Type collectionSerializerType = typeof(XmlCollectionSerializer<>);
 
 		public override bool Accept(Type valueType)
 		{
@@ -19,7 +19,7 @@ namespace NXml.Serialization.Serializers
 
 		protected override IXmlSerializer CreateSerializer(Type valueType)
 		{
-			Type type = collectionType.MakeGenericType((valueType.GetInterface(interfaceName) ?? valueType).GetGenericArguments()[0]);
+			Type type = collectionSerializerType.MakeGenericType((valueType.GetInterface(interfaceName) ?? valueType).GetGenericArguments()[0]);
 			return (IXmlSerializer)Activator.CreateInstance(type);
 		}
 	}

@@ -11,7 +11,7 @@ namespace NXml.Serialization.Serializers
     public abstract class XmlEnumerableSerializerBase<TItem> : IXmlSerializer
     {
         private static readonly Type itemType = typeof(TItem);
-        private static readonly bool isFiniteItemType = ReflectionHelper.IsFinalType(itemType);
+        private static readonly bool isFinalItemType = ReflectionHelper.IsFinalType(itemType);
 
         public virtual void Serialize(XmlSerializerContext context, XmlWriter writer, Type valueType, object value)
         {
@@ -27,7 +27,7 @@ namespace NXml.Serialization.Serializers
                 writer.WriteStartElement(mapping.XmlItemName);
 
                 // A null item is written as an empty element.
-                var itemType = !isFiniteItemType && itemValue != null ? itemValue.GetType() : XmlEnumerableSerializerBase<TItem>.itemType;
+                var itemType = !isFinalItemType && itemValue != null ? itemValue.GetType() : XmlEnumerableSerializerBase<TItem>.itemType;
 
                 if (mapping.SerializeItemType && itemValue != null)
                 {                    

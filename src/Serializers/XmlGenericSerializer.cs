@@ -82,9 +82,9 @@ namespace NXml.Serialization.Serializers
             //
             var innerTextCount = 0;
             // innerTextCount counts the non-attribute properties with a getter visited so far.
-            // elementXmlEnabled is true for any mapping other than Element, and such a value is
+            // innerTextEnabled is true for any mapping other than Element, and such a value is
             // written straight into the parent element with no wrapper of its own.
-            var elementXmlEnabled = false;
+            var innerTextEnabled = false;
 
             foreach (var propertyMapping in objectMapping.Properties)
             {
@@ -96,12 +96,12 @@ namespace NXml.Serialization.Serializers
 
                 var propertyValue = valueProxy.GetValue(propertyMapping.PropertyName);
 
-                elementXmlEnabled = (propertyMapping.MappingNode != XmlMappingNode.Element);
+                innerTextEnabled = (propertyMapping.MappingNode != XmlMappingNode.Element);
 
                 // Example: A (Element) followed by B (InnerText) reaches B with a count of 1 and
                 // throws. B followed by A passes, because the check only runs for the non-Element
                 // mapping.
-                if (elementXmlEnabled && (innerTextCount > 0))
+                if (innerTextEnabled && (innerTextCount > 0))
                 {
                     throw new XmlSerializeException("Object must have only one property mapping to inner xml value.");
                 }
@@ -123,7 +123,7 @@ namespace NXml.Serialization.Serializers
                     //
                     // Write element xml start.
                     //
-                    if (!elementXmlEnabled)
+                    if (!innerTextEnabled)
                     {
                         // The comment is written before the start tag, so it sits beside the
                         // element rather than inside it.
@@ -173,7 +173,7 @@ namespace NXml.Serialization.Serializers
                     //
                     // Write element xml end.
                     //
-                    if (!elementXmlEnabled)
+                    if (!innerTextEnabled)
                     {
                         writer.WriteEndElement();
                     }
